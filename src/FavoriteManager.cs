@@ -13,6 +13,17 @@ using System.Xml;
 namespace Telbeno.Zalsatia.ResearchBrowser
 {
     /// <summary>
+    /// Handles a change of the favorites list.
+    /// </summary>
+    public delegate void OnFavoritesUpdated();
+
+    /// <summary>
+    /// Handles a click on a favorite.
+    /// </summary>
+    /// <param name="url">The favorite's url.</param>
+    public delegate void OnFavoritesClicked(string url);
+
+    /// <summary>
     /// Keeps the in-memory bookmark list and its XML file in step: every change to the list is
     /// written back to the file, and then OnFavoritesUpdatedEventHandler is raised.
     /// </summary>

@@ -13,6 +13,12 @@ namespace Telbeno.Zalsatia.ResearchBrowser
     using Telbeno.Zalsatia.Logger;
 
     /// <summary>
+    /// Handles a click on a history item.
+    /// </summary>
+    /// <param name="url">The item's url.</param>
+    public delegate void OnHistoryItemClicked(string url);
+
+    /// <summary>
     /// Class to retain history of favorites
     /// </summary>
     public class HistoryManager
