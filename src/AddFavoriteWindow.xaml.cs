@@ -137,8 +137,6 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         {
             // Runs once the native handle exists, which is the earliest point the extended style
             // can be changed.
-            base.OnSourceInitialized(e);
-
             IntPtr hwnd = new WindowInteropHelper(this).Handle;
 
             // Adding the dialog-modal frame style is what removes the icon from the title bar of
@@ -225,8 +223,8 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 {
                     // The flag is cleared before closing so the Closing handler lets this close
                     // through.
-                    DialogResult = true;
                     m_favExists = false;
+                    DialogResult = true;
                     this.Close();
                 }
             }

@@ -175,7 +175,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
             string iconString = favoriteurl.Scheme + "://" + favoriteurl.Host + "/favicon.ico";
             string guid = Guid.NewGuid() + ".png";
-            string localFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\ZalsaRen\\Favorites\\" + guid;
+            string localFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\TelbenoNexis\\Favorites\\" + guid;
             Uri telbenoHomeuri = new Uri(Resource.TelbenoHome);
 
             // Bookmarks for the home resource host share one fixed icon file instead of a

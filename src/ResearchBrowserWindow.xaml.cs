@@ -602,6 +602,10 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                     {
                         // The Uri constructor throws on a relative or malformed address.
                         Uri uri = new Uri(currentTabURL);
+                        // OK on a name that exists overwrites that favorite.
+                        Favorite existing = m_FavoriteManager.Favorites.FirstOrDefault(fr => fr.Title == currentTabTitle);
+                        if (existing != null)
+                            m_FavoriteManager.DeleteFavorite(existing);
                         m_FavoriteManager.AddFavorite(uri, currentTabTitle);
                     }
                 }
@@ -1340,6 +1344,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 if (selectedItem != null)
                 {
                     this.m_HistoryManager.History.Remove(selectedItem);
+                    this.m_HistoryManager.SaveHistory();
                     var val = from data in m_HistoryManager.History
                               select data;
                     this.VisitedList.ItemsSource = val;
@@ -1353,9 +1358,9 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 
                 if (selectedItem != null)
                 {
-                    // Removal here does not call SaveHistory, so the deletion is kept only in
-                    // memory.
+                    // The removal is saved, as the date tree's delete saves it.
                     this.m_HistoryManager.History.Remove(selectedItem);
+                    this.m_HistoryManager.SaveHistory();
                     var visitedItem = from HistoryItem data in m_HistoryManager.History
                                       where data.VisitedCount > count
                                       select data;
