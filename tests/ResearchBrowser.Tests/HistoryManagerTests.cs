@@ -1,0 +1,63 @@
+namespace Telbeno.Zalsatia.ResearchBrowser.Tests
+{
+    using System;
+    using Xunit;
+
+    public class HistoryManagerTests : ManagerTestBase
+    {
+        private static readonly DateTime Viewed = DateTime.Today.AddDays(-3);
+
+        [Fact]
+        public void ASavedEntryIsReadBack()
+        {
+            SaveOneEntry();
+
+            HistoryItem item = Assert.Single(NewHistoryManager().History);
+
+            Assert.Equal("News", item.Title);
+            Assert.Equal("http://news.example/", item.Url);
+            Assert.Equal(2, item.VisitedCount);
+            Assert.Equal(Viewed, item.ViewedDate);
+        }
+
+        [Fact]
+        public void AnEntrysCommandOpensItsUrl()
+        {
+            SaveOneEntry();
+            HistoryManager manager = NewHistoryManager();
+            string opened = null;
+            manager.OnHistoryItemClickedEventHandler += url => opened = url;
+
+            manager.History[0].Command.Execute(null);
+
+            Assert.Equal("http://news.example/", opened);
+        }
+
+        [Fact]
+        public void DeleteHistoryLeavesNoHistory()
+        {
+            SaveOneEntry();
+
+            HistoryManager.DeleteHistory();
+
+            Assert.Empty(NewHistoryManager().History);
+        }
+
+        [Fact]
+        public void NoItemAddsNothing()
+        {
+            HistoryManager manager = NewHistoryManager();
+
+            manager.AddItemtoHistory(null);
+
+            Assert.Empty(manager.History);
+        }
+
+        private static void SaveOneEntry()
+        {
+            HistoryManager manager = NewHistoryManager();
+            manager.AddItemtoHistory(new HistoryItem { Title = "News", Url = "http://news.example/", VisitedCount = 2, ViewedDate = Viewed });
+            manager.SaveHistory();
+        }
+    }
+}
