@@ -37,6 +37,9 @@ namespace Telbeno.Zalsatia.ResearchBrowser.Tests
 
         private readonly IWebProxy proxy = WebRequest.DefaultWebProxy;
 
+        /// <summary>The folders that this test makes, and so removes.</summary>
+        private readonly string[] made = new[] { Path.Combine(AppData, "TelbenoNexis"), Path.Combine(Common, "TelbenoNexis") }.Where(d => !Directory.Exists(d)).ToArray();
+
         protected ManagerTestBase()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FavoritesFile));
@@ -55,8 +58,10 @@ namespace Telbeno.Zalsatia.ResearchBrowser.Tests
             WebRequest.DefaultWebProxy = proxy;
             File.WriteAllText(ConfigFile, config);
             TelbenoVcmConfiguration.Current.LoadConfigFromDisk();
-            Directory.Delete(Path.Combine(AppData, "TelbenoNexis"), true);
-            Directory.Delete(Path.Combine(Common, "TelbenoNexis"), true);
+            foreach (string folder in made)
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         protected static FavoriteManager NewFavoriteManager()
