@@ -11,7 +11,6 @@ namespace Telbeno.Zalsatia.ResearchBrowser.Tests
     using System.Xml.Linq;
     using Telbeno.Zalsatia.Client;
     using Telbeno.Zalsatia.Common;
-    using Xunit;
 
     /// <summary>
     /// The managers share their files and folders, so the tests run one at a time.
