@@ -84,12 +84,13 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                         {
                             xmlData = XDocument.Load(fsTelbenoFavourites as Stream);
                         }
-                        // Each Favorite element must have Title, Url and an Icon element with a
-                        // Url attribute. If one is missing, the query throws, the catch in this
-                        // method swallows it, and the list stays partly filled.
+                        // Each Favorite element must have Url and an Icon element with a Url
+                        // attribute. If one is missing, the query throws, the catch in this
+                        // method swallows it, and the list stays partly filled. A null Title is
+                        // left out by the serializer and reads back as null.
                         var favouriteItems = from node in xmlData.Root.Elements("Favorite") select node;
                         var queryingFincSql = from xNode in favouriteItems
-                                              let Title = xNode.Element("Title").Value
+                                              let Title = (string)xNode.Element("Title")
                                               let Url = xNode.Element("Url").Value
                                               let icon = xNode.Element("Icon").Value
                                               let iconUrl = xNode.Element("Icon").Attribute("Url").Value
@@ -121,11 +122,11 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                                 if (!favorite.Icon.LocalFile.Contains(commonPath))
                                 {
                                     // The relative part is taken from the "\TelbenoNexis\Favorites\"
-                                    // segment onward. If the stored path has no such segment,
-                                    // IndexOf returns -1 and Substring throws. The catch then
-                                    // stops the whole load.
-                                    string subpathFavs = commonPath + favorite.Icon.LocalFile.Substring(favorite.Icon.LocalFile.IndexOf(@"\TelbenoNexis\Favorites\"),
-                                     favorite.Icon.LocalFile.Length - favorite.Icon.LocalFile.IndexOf(@"\TelbenoNexis\Favorites\"));
+                                    // segment onward. A stored path without that segment gets
+                                    // the default icon.
+                                    int segment = favorite.Icon.LocalFile.IndexOf(@"\TelbenoNexis\Favorites\");
+                                    string subpathFavs = segment < 0 ? string.Empty : commonPath + favorite.Icon.LocalFile.Substring(segment,
+                                     favorite.Icon.LocalFile.Length - segment);
                                     if (File.Exists(subpathFavs))
                                         favorite.Icon.LocalFile = subpathFavs;
                                     else

@@ -197,9 +197,10 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 {
                     this.GetFavicon(itemToAdd, iconUrl);
                 }
-                catch (Exception)
-                {               
-                    // Swallow exception to keep existing behavior (No crash)
+                catch (Exception ex)
+                {
+                    // Logged, not rethrown, so a failed favicon step never crashes the caller.
+                    AddInTrace.WriteException(ex);
                 }
             }
             catch (SystemException ex)
@@ -303,13 +304,13 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                                     {
                                         try
                                         {
-                                            // A failed download is only logged; the item is still
-                                            // added below with a path that may not exist.
+                                            // A failed download is logged, and the item is added
+                                            // below with the default icon.
                                             client.DownloadFile(new Uri(iconUrl), historyItem.Icon);
                                         }
                                         catch (Exception e)
                                         {
-                                            WriteExceptionLogger(iconUrl, e);
+                                            historyItem.Icon = WriteExceptionLogger(iconUrl, e);
                                         }
 
                                         // Adding here means a successful probe always adds the
@@ -369,7 +370,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         private static string WriteExceptionLogger(string Icon, Exception ex)
         {
             AddInTrace.WriteException(ex);
-            // The returned fallback path is not used by the callers shown here.
+            // Only the download step in SaveFavicon uses the returned fallback path.
             Icon = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + @"\TelbenoNexis\favicon.png";
 
             return Icon;
@@ -427,12 +428,13 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                         xDoc = XDocument.Load(strm);
                     }
 
-                    // Elements missing any of these children make Value throw, and the catch then
+                    // A null Title is left out by the serializer and reads back as null. Elements
+                    // missing any of the other children make Value throw, and the catch then
                     // drops the whole load rather than one entry.
                     var xNodes = from node in xDoc.Root.Elements("HistoryItem") select node;
                     var historyItems = from xNode in xNodes
                                        let icon = xNode.Element("Icon").Value
-                                       let title = xNode.Element("Title").Value
+                                       let title = (string)xNode.Element("Title")
                                        let url = xNode.Element("Url").Value
                                        let viewCount = xNode.Element("VisitedCount").Value
                                        let viewDate = xNode.Element("ViewedDate").Value

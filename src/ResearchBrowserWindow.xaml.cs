@@ -1009,6 +1009,10 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// <param name="e">Context menu event args.</param>
         private void TlbFavorites_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
+            // The menu is shared with the favorites list, whose selection Delete and Rename take
+            // first, so that selection is cleared here.
+            this.FavoriteList.SelectedItem = null;
+
             //only textblock or image
             if (e.OriginalSource.GetType() == typeof(TextBlock))
             {
@@ -1239,6 +1243,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
                 // Link to another event will cause the popup menue to lost its position after the event,
                 // so utilized this event
+                overFlowItemsList.RemoveHandler(MouseLeftButtonUpEvent, new RoutedEventHandler(ListView_MouseClick));
                 overFlowItemsList.AddHandler(MouseLeftButtonUpEvent, new RoutedEventHandler(ListView_MouseClick));
             }
         }
@@ -1589,7 +1594,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
             // Favorites load on a pool thread. m_FavoriteManager stays null until this work item
             // assigns it. The toolbar and list bindings are marshalled to the UI thread with
-            // Invoke. Any exception is swallowed, which leaves both views without favorites.
+            // Invoke. Any exception is logged, and both views are left without favorites.
             System.Threading.ThreadPool.QueueUserWorkItem(o =>
             {
                 try
@@ -1610,8 +1615,9 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
                     m_FavoriteManager.OnFavoritesClickedEventHandler += new OnFavoritesClicked(FavoriteManager_OnFavoritesClicked);
                 }
-                catch (Exception)
+                catch (Exception exception)
                 {
+                    AddInTrace.WriteException(exception);
                 }
             });
 
@@ -1842,6 +1848,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 object daysToKeep = dirKey.GetValue("DaystoKeep");
                 // Any DaystoKeep value that is not a DWORD, or is missing, falls back to 20 days.
                 m_HistoryManager.RetentionPeriod = daysToKeep is int ? (int)daysToKeep : 20;
+                dirKey.Close();
             }
         }
 
@@ -1909,10 +1916,8 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         private void BuildThisWeekHistory()
         {
-            // dtBegin keeps the current time of day while ViewedDate is midnight. At 15:00 on day
-            // D, an item dated D-6 (00:00) is earlier than D-6 15:00, so this group covers D-5
-            // through D.
-            DateTime dtBegin = DateTime.Now.AddDays(-6);
+            // ViewedDate is midnight, and so is dtBegin: on day D this group covers D-6 through D.
+            DateTime dtBegin = DateTime.Today.AddDays(-6);
             DateTime dtEnd = DateTime.Today;
             
             if (this.ThisWeek != null)
@@ -1931,8 +1936,8 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         private void BuildLastWeekHistory()
         {
-            // Same time-of-day effect: at 15:00 on day D this covers items dated D-12 through D-7.
-            DateTime dtBegin = DateTime.Now.AddDays(-13);
+            // On day D this covers items dated D-13 through D-7.
+            DateTime dtBegin = DateTime.Today.AddDays(-13);
             DateTime dtEnd = DateTime.Today.AddDays(-7);
 
             if (this.LastWeek != null)
@@ -1951,8 +1956,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         private void BuildOlderHistory()
         {
-            // Only dates before D-13 midnight land here, so D-14 and earlier. An item dated
-            // exactly D-13 falls in none of the four groups.
+            // Only dates before D-13 midnight land here, so D-14 and earlier.
             DateTime dtBegin = DateTime.Today.AddDays(-13);
             
             if (this.Older != null)
@@ -2091,6 +2095,9 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
         private void Kill_Process(object state)
         {
+            // The timer of an earlier hide is replaced, not left running beside the new one.
+            if (m_timer != null)
+                m_timer.Dispose();
             m_timer = new System.Timers.Timer();
             // The interval comes from the TimerCountInMilliSecs app setting. A missing key
             // converts to 0, and System.Timers.Timer rejects an interval of 0 or less with an
@@ -2116,10 +2123,11 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 // not Visible.
                 if (!processStatus)
                 {
-                    if (!this.IsVisible)
+                    // The window state is read on the UI thread, since Elapsed runs on a pool thread.
+                    if (!this.Dispatcher.Invoke(() => this.IsVisible))
                     {
                         List<string> processesToClose = new List<string>() { "OfficeTaskPaneUIService" };
-                        if (this.Visibility != System.Windows.Visibility.Visible)
+                        if (this.Dispatcher.Invoke(() => this.Visibility) != System.Windows.Visibility.Visible)
                         {
                             this.m_PreocessKillerThread.Abort();
                             processesToClose.Add("ResearchBrowser");

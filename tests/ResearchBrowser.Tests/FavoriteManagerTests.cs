@@ -90,6 +90,18 @@ namespace Telbeno.Zalsatia.ResearchBrowser.Tests
         }
 
         [Fact]
+        public void AFavoriteWithoutATitleOrWithItsIconElsewhereIsLoadedWithTheOthers()
+        {
+            WriteFavorites("Alpha", "http://alpha.example/", "Bravo", "http://bravo.example/", "Charlie", "http://charlie.example/");
+            File.WriteAllText(FavoritesFile, File.ReadAllText(FavoritesFile).Replace(IconFolder + "Alpha.png", @"D:\Icons\Alpha.png").Replace("<Title>Bravo</Title>", string.Empty));
+
+            var manager = NewFavoriteManager();
+
+            Assert.Equal(new[] { "Alpha", null, "Charlie" }, Titles(manager).Take(3));
+            Assert.Equal(DefaultIcon, manager.Favorites[0].Icon.LocalFile);
+        }
+
+        [Fact]
         public void RegionalDefaultsGiveWayToAFavoriteOfTheirUrlAndReplaceAnEntryOfTheirName()
         {
             SetAdaptation("CA");

@@ -1,6 +1,7 @@
 namespace Telbeno.Zalsatia.ResearchBrowser.Tests
 {
     using System;
+    using System.Linq;
     using Xunit;
 
     public class HistoryManagerTests : ManagerTestBase
@@ -18,6 +19,17 @@ namespace Telbeno.Zalsatia.ResearchBrowser.Tests
             Assert.Equal("http://news.example/", item.Url);
             Assert.Equal(2, item.VisitedCount);
             Assert.Equal(Viewed, item.ViewedDate);
+        }
+
+        [Fact]
+        public void AnEntrySavedWithoutATitleIsReadBackWithTheOthers()
+        {
+            HistoryManager manager = NewHistoryManager();
+            manager.AddItemtoHistory(new HistoryItem { Url = "http://untitled.example/", VisitedCount = 1, ViewedDate = Viewed });
+            manager.AddItemtoHistory(new HistoryItem { Title = "News", Url = "http://news.example/", VisitedCount = 2, ViewedDate = Viewed });
+            manager.SaveHistory();
+
+            Assert.Equal(new[] { null, "News" }, NewHistoryManager().History.Select(h => h.Title));
         }
 
         [Fact]
