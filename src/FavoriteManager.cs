@@ -125,8 +125,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                                     // segment onward. A stored path without that segment gets
                                     // the default icon.
                                     int segment = favorite.Icon.LocalFile.IndexOf(@"\TelbenoNexis\Favorites\");
-                                    string subpathFavs = segment < 0 ? string.Empty : commonPath + favorite.Icon.LocalFile.Substring(segment,
-                                     favorite.Icon.LocalFile.Length - segment);
+                                    string subpathFavs = segment < 0 ? string.Empty : commonPath + favorite.Icon.LocalFile.Substring(segment);
                                     if (File.Exists(subpathFavs))
                                         favorite.Icon.LocalFile = subpathFavs;
                                     else
