@@ -1196,7 +1196,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Route event args.</param>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void DisclosureButton_Click(object sender, RoutedEventArgs e)
         {
             Popup overFlowPopup = this.tlbFavorites.Template.FindName("OverflowPopup", this.tlbFavorites) as Popup;
 
@@ -1402,7 +1402,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         }
 
         /// <summary>
-        /// Handling Image_MouseLeftButtonUp event
+        /// Handling PinCloseImage_MouseLeftButtonUp event
         /// If it was unpinned then it makes as Pinned
         /// If it was pinned then it makes as Unpinned
         /// Also handles all the external modifications that should
@@ -1410,7 +1410,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Route event args.</param>
-        private void Image_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void PinCloseImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             Image imgPinClose = sender as Image;
             UserControl framePage = null;
@@ -1466,7 +1466,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Route Event Args.</param>
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void BtnFavorites_Click(object sender, RoutedEventArgs e)
         {
             ShowImageOfSelectedOption(-1);
             if (this.FavoriteList != null)
