@@ -144,9 +144,8 @@ namespace Telbeno.Zalsatia.ResearchBrowser
             int savedExStyle = Telbeno.Zalsatia.Helper.NativeMethods.GetWindowLong(hwnd, GWL_EXSTYLE);
 
             int newExStyle = savedExStyle | WS_EX_DLGMODALFRAME;
-            uint n = (uint)newExStyle;
 
-            Telbeno.Zalsatia.Helper.NativeMethods.SetWindowLong(hwnd, GWL_EXSTYLE, n);
+            Telbeno.Zalsatia.Helper.NativeMethods.SetWindowLong(hwnd, GWL_EXSTYLE, (uint)newExStyle);
 
             // Style changes to an existing window take effect only after SWP_FRAMECHANGED; the
             // other flags keep size, position and z-order unchanged.

@@ -82,7 +82,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                     {
                         using (System.IO.FileStream fsTelbenoFavourites = new System.IO.FileStream(TelbenoFavoritesFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
-                            xmlData = XDocument.Load(fsTelbenoFavourites as Stream);
+                            xmlData = XDocument.Load(fsTelbenoFavourites);
                         }
                         // Each Favorite element must have Url and an Icon element with a Url
                         // attribute. If one is missing, the query throws, the catch in this
@@ -101,17 +101,16 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                                                   Title,
                                                   Url
                                               };
-                        foreach (var fav in from fr in favoriteQuery
-                                            select new Favorite
-                                            {
-                                                Icon = new Icon { Url = fr.iconUrl, LocalFile = fr.icon },
-                                                Title = fr.Title,
-                                                Url = fr.Url
-                                            } into fav
-                                            where fav != null
-                                            select fav)
+                        foreach (var favorite in from fr in favoriteQuery
+                                                 select new Favorite
+                                                 {
+                                                     Icon = new Icon { Url = fr.iconUrl, LocalFile = fr.icon },
+                                                     Title = fr.Title,
+                                                     Url = fr.Url
+                                                 } into fav
+                                                 where fav != null
+                                                 select fav)
                         {
-                            Favorite favorite = fav;
                             favorite.Command = new FavoriteCommand(param => this.GetUrlData(favorite.Url));
                             // An icon file that no longer exists at its stored path is first
                             // looked up under the CommonApplicationData folder on this machine.
@@ -301,8 +300,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                 string[] defaultFav = new string[] { "Telbeno® Total Research System", "ZalsaRen®", "ZalsaRen® Quicklaw®", "Telbeno® Web", "Bing", "Google", "TelbenoResearchSystem" };
                 for (int i = 0; i < defaultFav.Length; i++)
                 {
-                    Favorite fav = null;
-                    fav = m_favorites.FirstOrDefault(fr => fr.Title == defaultFav[i]);
+                    Favorite fav = m_favorites.FirstOrDefault(fr => fr.Title == defaultFav[i]);
                     if (fav != null)
                         DeleteFavorite(fav);
                 }

@@ -451,12 +451,9 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
                     foreach (var historyItem in validHistoryList)
                     {
-                        var currentItem = historyItem;
-                        // The URL is captured from a per-iteration copy so each command opens its
-                        // own item.
-                        currentItem.Command = new ItemCommand(param => this.GetUrlData(currentItem.Url));
+                        historyItem.Command = new ItemCommand(param => this.GetUrlData(historyItem.Url));
 
-                        m_History.Add(currentItem);
+                        m_History.Add(historyItem);
                     }
                 }
 

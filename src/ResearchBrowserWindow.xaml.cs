@@ -1971,9 +1971,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
 
         private void UpdateTheme()
         {
-            int currentThemeCode = -1;
-
-            currentThemeCode = ThemesHelper.GetOfficeTheme(ref m_officeVersion);
+            int currentThemeCode = ThemesHelper.GetOfficeTheme(ref m_officeVersion);
 
             // -1 means the Office theme could not be read, and the previous theme code is kept.
             // Because m_currentTheme starts at 1, an unreadable theme on first load still reloads
