@@ -89,7 +89,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                         // method swallows it, and the list stays partly filled. A null Title is
                         // left out by the serializer and reads back as null.
                         var favouriteItems = from node in xmlData.Root.Elements("Favorite") select node;
-                        var favoriteQuery = from xNode in favouriteItems
+                        var favoriteEntries = from xNode in favouriteItems
                                               let Title = (string)xNode.Element("Title")
                                               let Url = xNode.Element("Url").Value
                                               let icon = xNode.Element("Icon").Value
@@ -101,7 +101,7 @@ namespace Telbeno.Zalsatia.ResearchBrowser
                                                   Title,
                                                   Url
                                               };
-                        foreach (var favorite in from fr in favoriteQuery
+                        foreach (var favorite in from fr in favoriteEntries
                                                  select new Favorite
                                                  {
                                                      Icon = new Icon { Url = fr.iconUrl, LocalFile = fr.icon },
